@@ -1,0 +1,34 @@
+using torneTec.FlexRayMM.AbstractGenerator;
+using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
+using torneTec.FlexRayMM.MessageManager.Interfaces;
+
+namespace torneTec.FlexRayMM.SLDataGenerator
+{
+    /// <summary>
+    /// Generates the M script of the Simulink data types of the HIL signals.
+    /// </summary>
+    public class SLDataGenerator : CodeGenerator
+    {
+        /// <summary>
+        /// Instantiates the <see cref="SLDataGenerator"/> class.
+        /// </summary>
+        public SLDataGenerator(SendMessage sendMessage)
+            : base(sendMessage, "SLDataGenerator", ".m")
+        {
+            m_Settings.Add("UsePhysicalDataType", false);
+        }
+
+        /// <summary>
+        /// Collects the Simulink data type of each HIL signal from its default data type.
+        /// </summary>
+        protected override void CollectLines(IDataStructure nodeData)
+        {
+            foreach (IElement hilSignal in nodeData.GetElements(EElementType.HILSIGNAL))
+            {
+                bool physical = EDataTypeTypes.PhysicalDataType.Equals(hilSignal.GetParameter("DefaultSLDataType").Value);
+                m_Lines.Add(string.Format("{0} = Simulink.AliasType('{1}');", hilSignal.ShortName,
+                    physical ? "double" : "uint32"));
+            }
+        }
+    }
+}
