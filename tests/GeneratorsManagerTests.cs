@@ -234,13 +234,14 @@ public class GeneratorsManagerTests
         object settings = ((Dictionary<string, object>)saved.DataObject)["GeneratorsManager"];
         Parameter(HILOUTPORT, "EngineSpeed", "GenerateTRCSignalValueVariables").Configurable = false;
         Parameter(HILINPORT, "DiagnosisCode", "IsSimulated").Value = false;
+        Parameter(HILOUTPORT, "EngineTemperature", "IsSimulated").Value = false;
         IParameter slDataType = Parameter(HILSIGNAL, "EngineSpeed", "DefaultSLDataType");
 
         Manager manager = CreateManager();
         manager.DataObject = version == 0 ? settings : new Dictionary<string, object> { { "GeneratorsManager", settings }, { "Version", version } };
 
         Func<EElementType, string, string, object> generateTrc = (type, port, name) => Parameter(type, port, "GenerateTRC" + name + "Variables").Value;
-        Assert.Equal(version > 0, generateTrc(HILOUTPORT, "EngineSpeed", "PDUTXControl"));
+        Assert.Equal(version > 0, generateTrc(HILOUTPORT, "EngineTemperature", "PDUTXControl"));
         Assert.Equal(true, generateTrc(HILOUTPORT, "EngineSpeed", "SignalValue"));
         Assert.Equal(version > 0, generateTrc(HILINPORT, "BrakePressure", "PDUReceiveStatus"));
         Assert.Equal(true, generateTrc(HILINPORT, "DiagnosisCode", "SignalStatus"));
