@@ -112,6 +112,11 @@ public class GeneratorsManagerTests
         Assert.Equal("EngineSpeed { type: flt(64,IEEE) }", Output("TRCFileGenerator.trc").Trim());
         Assert.Contains("double EngineSpeed;", Output("FTComCodeGenerator.c"));
         Assert.Contains("EngineSpeed = Simulink.AliasType('double');", Output("SLDataGenerator.m"));
+
+        Setting(manager, "SLDataGenerator", "UsePhysicalDataType").Value = true;
+        manager.GenerateCode(false, "");
+        Assert.Contains("BrakePressure = Simulink.AliasType('double');", Output("SLDataGenerator.m"));
+        Assert.Contains("DiagnosisCode = Simulink.AliasType('uint32');", Output("SLDataGenerator.m"));
     }
 
     [Theory]

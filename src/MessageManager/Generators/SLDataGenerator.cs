@@ -19,13 +19,16 @@ namespace torneTec.FlexRayMM.SLDataGenerator
         }
 
         /// <summary>
-        /// Collects the Simulink data type of each HIL signal from its default data type.
+        /// Collects the Simulink data type of each HIL signal from its default data type, physical
+        /// when the setting asks for it and the coding of its ECU signal allows it.
         /// </summary>
         protected override void CollectLines(IDataStructure nodeData)
         {
             foreach (IElement hilSignal in nodeData.GetElements(EElementType.HILSIGNAL))
             {
-                bool physical = EDataTypeTypes.PhysicalDataType.Equals(hilSignal.GetParameter("DefaultSLDataType").Value);
+                bool physical = EDataTypeTypes.PhysicalDataType.Equals(hilSignal.GetParameter("DefaultSLDataType").Value)
+                    || GetSetting("UsePhysicalDataType") && (bool)((IElement)hilSignal.GetParameter("ECUSignalRef").Value)
+                        .GetChildren(EElementType.CO_ECUCODING)[0].GetParameter("IsPhysicalDataTypeUsable").Value;
                 m_Lines.Add(string.Format("{0} = Simulink.AliasType('{1}');", hilSignal.ShortName,
                     physical ? "double" : "uint32"));
             }
