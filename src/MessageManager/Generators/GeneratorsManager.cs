@@ -279,32 +279,31 @@ namespace torneTec.FlexRayMM.GeneratorsManager
                 {
                     fileStream = new FileStream(frameIdFilePath, FileMode.Open, FileAccess.Read);
                 }
-#pragma warning disable 168
-                catch (NotSupportedException ex)
+                catch (NotSupportedException)
                 {
                     m_SendMessage(MessageIDList.E_INVALID_PATH_FORMAT, MessagePriority.D_ERROR, this, null);
                     throw new ArgumentException();
                 }
-                catch (DirectoryNotFoundException ex)
+                catch (DirectoryNotFoundException)
                 {
                     m_SendMessage(MessageIDList.E_INVALID_PATH_FORMAT, MessagePriority.D_ERROR, this, null);
                     throw new ArgumentException();
                 }
-                catch (ArgumentException ex)
+                catch (ArgumentException)
                 {
                     throw new ArgumentException();
                 }
-                catch (System.Security.SecurityException ex)
-                {
-                    m_SendMessage(MessageIDList.E_INSUFFICIENT_PERMISSIONS, MessagePriority.D_ERROR, this, null);
-                    throw new ArgumentException();
-                }
-                catch (UnauthorizedAccessException ex)
+                catch (System.Security.SecurityException)
                 {
                     m_SendMessage(MessageIDList.E_INSUFFICIENT_PERMISSIONS, MessagePriority.D_ERROR, this, null);
                     throw new ArgumentException();
                 }
-                catch (PathTooLongException ex)
+                catch (UnauthorizedAccessException)
+                {
+                    m_SendMessage(MessageIDList.E_INSUFFICIENT_PERMISSIONS, MessagePriority.D_ERROR, this, null);
+                    throw new ArgumentException();
+                }
+                catch (PathTooLongException)
                 {
                     m_SendMessage(MessageIDList.E_PATH_TOO_LONG, MessagePriority.D_ERROR, this, null);
                     throw new ArgumentException();
@@ -320,7 +319,6 @@ namespace torneTec.FlexRayMM.GeneratorsManager
                     m_SendMessage(MessageIDList.E_OPENING_FILE_UNSUCCESSFULLY, MessagePriority.D_ERROR, this, ex.Message);
                     throw new ArgumentException();
                 }
-#pragma warning restore 168
                 try
                 {
                     ImportAndSetFrameIds(fileStream);
