@@ -144,11 +144,11 @@ namespace torneTec.FlexRayMM.GeneratorsManager
             {
                 foreach (IGenerator generator in m_CodeGenerators)
                 {
-                    IGeneratorSettings generatedSettings = generator.GetGeneratorSettings();
-                    AssemblyName settingsAssemblyName = new AssemblyName(generatedSettings.GetType().Assembly.FullName);
+                    IGeneratorSettings generatorSettings = generator.GetGeneratorSettings();
+                    AssemblyName settingsAssemblyName = new AssemblyName(generatorSettings.GetType().Assembly.FullName);
                     if (settingsAssemblyName.Name.Equals(assemblyName.Name))
                     {
-                        return generatedSettings.GetType();
+                        return generatorSettings.GetType();
                     }
                 }
             }
@@ -397,15 +397,15 @@ namespace torneTec.FlexRayMM.GeneratorsManager
         private IDictionary<string, IList<IElement>> GetShortNameSortedFrames()
         {
             Dictionary<string, IList<IElement>> frames = new Dictionary<string, IList<IElement>>();
-            IList<IElement> frameElement;
+            IList<IElement> framesWithShortName;
             foreach (IElement hilFrame in m_TORNETECNodeData.GetElements(EElementType.HILFRAME))
             {
-                if (!frames.TryGetValue(hilFrame.ShortName, out frameElement))
+                if (!frames.TryGetValue(hilFrame.ShortName, out framesWithShortName))
                 {
-                    frameElement = new List<IElement>();
-                    frames.Add(hilFrame.ShortName, frameElement);
+                    framesWithShortName = new List<IElement>();
+                    frames.Add(hilFrame.ShortName, framesWithShortName);
                 }
-                frameElement.Add(hilFrame);
+                framesWithShortName.Add(hilFrame);
             }
             return frames;
         }
@@ -497,8 +497,8 @@ namespace torneTec.FlexRayMM.GeneratorsManager
         private bool IsPhysicalDataTypeUsable(IElementSuperUser hilSignal)
         {
             IElement ecuSignal = hilSignal.GetParameter("ECUSignalRef").Value as IElement;
-            IElement codings = ecuSignal.GetChildren(EElementType.CO_ECUCODING)[0];
-            return (bool)(codings.GetParameter("IsPhysicalDataTypeUsable").Value);
+            IElement coding = ecuSignal.GetChildren(EElementType.CO_ECUCODING)[0];
+            return (bool)(coding.GetParameter("IsPhysicalDataTypeUsable").Value);
         }
 
 
